@@ -42,6 +42,15 @@ namespace dorreDor.Tests
             Assert.Equal("1.1.0.0", new ToolsProduct(available).CurrentVersion);
         }
 
+        [Fact]
+        public void TitleWithoutVersionsLeavesPanelUnset()
+        {
+            var tool = new ToolsProduct(WriteTool(folder, "Untitled", "panel", "1.0.0.0"));
+
+            Assert.Null(tool.PanelName);
+            Assert.Null(tool.SupportedVersions);
+        }
+
         static string WriteTool(string directory, string name, string title, string fileVersion)
         {
             AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name), AssemblyBuilderAccess.Save, directory);

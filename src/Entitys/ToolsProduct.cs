@@ -55,11 +55,9 @@ namespace dorreDor.Entitys
 			PanelDescription = assemblyDescriptionAttribute.Description;
 			AssemblyTitleAttribute assemblyTitleAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), inherit: false).OfType<AssemblyTitleAttribute>()
 															 select x).FirstOrDefault();
-			// The title is read as "panel name;versions,...", split on ';' and then on ','. Split
-			// never returns an empty array, so the guard always passes, and a title with no ';'
-			// throws when array[1] is read.
+			// The title is read as "panel name;versions,...", split on ';' and then on ','.
 			string[] array = assemblyTitleAttribute.Title.Split(';');
-			if (array.Any())
+			if (array.Length > 1)
 			{
 				PanelName = array[0];
 				SupportedVersions = array[1].Split(',');
