@@ -66,7 +66,7 @@ namespace dorreDor.Entitys
                 doc.Load(PathAddinManifest);
                 XmlElement document = doc.DocumentElement;
 
-                foreach (XmlElement element in document)
+                foreach (XmlNode element in document)
                 {
                     XmlNodeList nodeName = element.SelectNodes("Name");
                     if (nodeName.Count != 0)
