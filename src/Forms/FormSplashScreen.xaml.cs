@@ -128,6 +128,7 @@ namespace dorreDor.Forms
                     web.Dispose();
                     
                     Close();
+                    return;
                 }
             }
 
