@@ -50,11 +50,9 @@ namespace dorreDor.Entitys
 			// Loading from bytes leaves the file unlocked on disk, so the installed copy can be
 			// overwritten later. Each load adds another assembly to the app domain.
 			Assembly assembly = Assembly.Load(File.ReadAllBytes(pathFile));
-			AssemblyDescriptionAttribute assemblyDescriptionAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), inherit: false).OfType<AssemblyDescriptionAttribute>()
-																		 select x).FirstOrDefault();
+			AssemblyDescriptionAttribute assemblyDescriptionAttribute = assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false).OfType<AssemblyDescriptionAttribute>().FirstOrDefault();
 			PanelDescription = assemblyDescriptionAttribute.Description;
-			AssemblyTitleAttribute assemblyTitleAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), inherit: false).OfType<AssemblyTitleAttribute>()
-															 select x).FirstOrDefault();
+			AssemblyTitleAttribute assemblyTitleAttribute = assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), false).OfType<AssemblyTitleAttribute>().FirstOrDefault();
 			// The title is read as "panel name;versions,...", split on ';' and then on ','.
 			string[] array = assemblyTitleAttribute.Title.Split(';');
 			if (array.Length > 1)
@@ -62,22 +60,18 @@ namespace dorreDor.Entitys
 				PanelName = array[0];
 				SupportedVersions = array[1].Split(',');
 			}
-			AssemblyProductAttribute assemblyProductAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), inherit: false).OfType<AssemblyProductAttribute>()
-																 select x).FirstOrDefault();
+			AssemblyProductAttribute assemblyProductAttribute = assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), false).OfType<AssemblyProductAttribute>().FirstOrDefault();
 			ProductName = assemblyProductAttribute.Product;
-			AssemblyFileVersionAttribute assemblyFileVersionAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), inherit: false).OfType<AssemblyFileVersionAttribute>()
-																		 select x).FirstOrDefault();
+			AssemblyFileVersionAttribute assemblyFileVersionAttribute = assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false).OfType<AssemblyFileVersionAttribute>().FirstOrDefault();
 			AvailableVersion = assemblyFileVersionAttribute.Version;
-			AssemblyTrademarkAttribute assemblyTrademarkAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyTrademarkAttribute), inherit: false).OfType<AssemblyTrademarkAttribute>()
-																	 select x).FirstOrDefault();
+			AssemblyTrademarkAttribute assemblyTrademarkAttribute = assembly.GetCustomAttributes(typeof(AssemblyTrademarkAttribute), false).OfType<AssemblyTrademarkAttribute>().FirstOrDefault();
 			// The path is built as InstallationLocation\ProductName\ProductName.dll, so
 			// ProductName must be read before this line.
 			string path = SettindgSetup.GetInstance().InstallationLocation + "\\" + ProductName + "\\" + ProductName + ".dll";
 			if (File.Exists(path))
 			{
 				assembly = Assembly.Load(File.ReadAllBytes(path));
-				assemblyFileVersionAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), inherit: false).OfType<AssemblyFileVersionAttribute>()
-												select x).FirstOrDefault();
+				assemblyFileVersionAttribute = assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false).OfType<AssemblyFileVersionAttribute>().FirstOrDefault();
 				CurrentVersion = assemblyFileVersionAttribute.Version;
 			}
 			else
@@ -99,8 +93,7 @@ namespace dorreDor.Entitys
 			if (File.Exists(path))
 			{
 				assembly = Assembly.Load(File.ReadAllBytes(path));
-				AssemblyFileVersionAttribute assemblyFileVersionAttribute = (from x in assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), inherit: false).OfType<AssemblyFileVersionAttribute>()
-																			 select x).FirstOrDefault();
+				AssemblyFileVersionAttribute assemblyFileVersionAttribute = assembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false).OfType<AssemblyFileVersionAttribute>().FirstOrDefault();
 				CurrentVersion = assemblyFileVersionAttribute.Version;
 			}
 			else
